@@ -25,6 +25,7 @@ namespace DownloadContentKit.Classes
         public void Finish()
         {
             zipFile.Finish();
+            zipFile.Flush();
         }
         public void Add(String filename, Stream stream)
         {

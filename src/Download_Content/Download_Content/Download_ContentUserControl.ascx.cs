@@ -33,7 +33,7 @@ namespace DownloadContentKit.Download_Content
 
 
                 this.Page.ClientScript.RegisterClientScriptBlock(this.Page.GetType(), "CallWindow",strScript, true);
-                imbDownload.Attributes.Add("onClick", "javascript:openCenteredWindow('" + site.Url + "/_layouts/DownloadContent/Download.aspx')");
+                imbDownload.Attributes.Add("onClick", "javascript:openCenteredWindow('" + site.Url + "/_layouts/ArchiveDownload/Download.aspx')");
             }
             catch (Exception ex)
             {
