@@ -93,7 +93,7 @@ namespace DownloadContentKit.Admin_Download_Library
         {
 
             gvDownload.PageIndex = e.NewPageIndex;
-            gvDownload.DataBind();
+            BindGrid();
         }
         protected void gvDownload_PageIndexChanged(object sender, EventArgs e)
         {
