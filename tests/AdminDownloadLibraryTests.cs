@@ -25,12 +25,14 @@ namespace DownloadContentKit.Tests
         [InlineData("/default.aspx")]
         public void SiteAdminUpdatesTheStatus(string path)
         {
-            Site.Write(true, "STS", Site.Library("Shared Documents"), Site.Library("Policies"));
+            Site.Write(true, "STS", Site.Library("Shared Documents"), Site.Library("Bob&apos;s Files"));
+            string before = Site.Get(path);
+            Assert.Contains("onclick=\"return ConfirmUpdate(&#39;Bob\\u0027s Files&#39;);\"", before);
 
-            string page = Site.PostBack(path, Site.Get(path), "ctl03$lnkUpdate", "", "ctl03$ddlStatus", "1");
+            string page = Site.PostBack(path, before, "ctl03$lnkUpdate", "", "ctl03$ddlStatus", "1");
 
             Assert.Contains("Record has been changed successfully.", page);
-            Assert.Equal(new[] { "1 Shared Documents 0 0", "2 Policies 1 1" }, Site.Rows(Site.Get(path)));
+            Assert.Equal(new[] { "1 Shared Documents 0 0", "2 Bob&#39;s Files 1 1" }, Site.Rows(Site.Get(path)));
         }
 
         [Fact]

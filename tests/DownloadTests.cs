@@ -71,14 +71,17 @@ namespace DownloadContentKit.Tests
             }, Site.Unzip(Site.Client("/Shared%20Documents/Forms/AllItems.aspx"), Zip + Site.Url + "/Shared%20Documents&itemIDs=2;3"));
         }
 
+        // The library's view is open in a folder whose name holds a quote.
         [Theory]
-        [InlineData(false, false, "alert('You do not have sufficient priviledges to download the documents.');")]
-        [InlineData(true, true, CheckedOut)]
-        public void RefusedDownloadAlertsAndReturnsToTheLibrary(bool isSiteAdmin, bool checkedOut, string alert)
+        [InlineData(false, false, "1", "alert('You do not have sufficient priviledges to download the documents.');")]
+        [InlineData(true, true, "1", CheckedOut)]
+        [InlineData(true, false, "9", "alert('Item does not exist. It may have been deleted by another user.');")]
+        public void RefusedDownloadAlertsAndReturnsToTheLibrary(bool isSiteAdmin, bool checkedOut, string itemIDs, string alert)
         {
             Site.Write(isSiteAdmin, "STS", Policies(checkedOut));
 
-            Assert.Contains(alert + "window.location.replace('" + Site.Url + "/Policies');", Site.Get(Zip + "/Policies&itemIDs=1", "/Policies"));
+            Assert.Contains(alert + "window.location.replace('" + Site.Url + "/Policies/Forms/AllItems.aspx?RootFolder=Bob\\u0027s');",
+                Site.Get(Zip + "/Policies&itemIDs=" + itemIDs, "/Policies/Forms/AllItems.aspx?RootFolder=Bob%27s"));
         }
 
         [Theory]

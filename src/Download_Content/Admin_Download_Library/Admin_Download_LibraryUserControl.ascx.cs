@@ -34,8 +34,7 @@ namespace DownloadContentKit.Admin_Download_Library
                     {
                         lblMessage.Text = "You don't have sufficient priviledges to manage list";
                     }
-                    SPSite site = SPContext.Current.Site;
-                    SPSite siteIns = new SPSite(site.Url);
+                    SPSite siteIns = new SPSite(SPContext.Current.Web.Url);
                     SPWeb myWeb = siteIns.OpenWeb();
                     myWeb.AllowUnsafeUpdates = true;
                     
@@ -152,7 +151,7 @@ namespace DownloadContentKit.Admin_Download_Library
                 LinkButton lnkUpdate = (LinkButton)e.Row.FindControl("lnkUpdate");
 
                 //Confirmation for the update button click.
-                lnkUpdate.Attributes.Add("onclick", "return ConfirmUpdate('" + DataBinder.Eval(e.Row.DataItem, "Title") + "');");
+                lnkUpdate.Attributes.Add("onclick", "return ConfirmUpdate('" + HttpUtility.JavaScriptStringEncode(DataBinder.Eval(e.Row.DataItem, "Title").ToString()) + "');");
 
                 //Find the controls from GridView Template Field
                 Label lblStatus = (Label)e.Row.FindControl("lblStatus");

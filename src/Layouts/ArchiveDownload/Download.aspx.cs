@@ -141,6 +141,8 @@ namespace DownloadContentKit.Layouts.ArchiveDownload
             }
             catch
             {
+                // Page_Load reports the error, so that no document is left out of the archive unnoticed.
+                throw;
             }
         }
 

@@ -127,7 +127,7 @@ public class DownloadZip : LayoutsPageBase
                         s.Append("alert('You do not have sufficient priviledges to download the documents.');");
                     }
                 }
-                s.Append("window.location.replace('" + urlReferrer.ToString() + "');");
+                s.Append("window.location.replace('" + HttpUtility.JavaScriptStringEncode(urlReferrer.ToString()) + "');");
                 s.Append("</script>");
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "MyScript", s.ToString());
             }
@@ -139,7 +139,7 @@ public class DownloadZip : LayoutsPageBase
             System.Text.StringBuilder s = new System.Text.StringBuilder();
             s.Append("<script language='javascript'>");
             s.Append("alert('" + errmsg.ToString() + "');");
-            s.Append("window.location.replace('" + urlReferrer.ToString() + "');");
+            s.Append("window.location.replace('" + HttpUtility.JavaScriptStringEncode(urlReferrer.ToString()) + "');");
             s.Append("</script>");
             Page.ClientScript.RegisterClientScriptBlock(GetType(), "MyScript", s.ToString());
         }
