@@ -18,8 +18,8 @@ build() {
   cp src/bin/Debug/net48/*.dll "$ROOT/bin/"
   (cd src/Layouts && find . -name '*.aspx' -exec cp --parents {} "$ROOT/_layouts/" \;)
   cp -r src/Images "$ROOT/_layouts/images"
-  cp src/Download_Content/Admin_Download_Library/Admin_Download_LibraryUserControl.ascx "$TEMPLATES/Admin Download Library/Admin Download LibraryUserControl.ascx"
-  cp src/Download_Content/Download_Content/Download_ContentUserControl.ascx "$TEMPLATES/Download Content/Download ContentUserControl.ascx"
+  cp src/Admin_Download_Library/Admin_Download_LibraryUserControl.ascx "$TEMPLATES/Admin Download Library/Admin Download LibraryUserControl.ascx"
+  cp src/Download_Content/Download_ContentUserControl.ascx "$TEMPLATES/Download Content/Download ContentUserControl.ascx"
   cp stubs/default.aspx "$ROOT/"
 }
 
