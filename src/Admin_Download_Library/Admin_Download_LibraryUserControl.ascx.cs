@@ -45,7 +45,7 @@ namespace DownloadContentKit.Admin_Download_Library
                         {
 
                             SPDocumentLibrary doclib = (SPDocumentLibrary)myWeb.Lists[i];
-                            SPList downloadList = myWeb.Lists[objList.ListName.ToString()];
+                            SPList downloadList = myWeb.Lists[objList.ListName];
                             SPQuery query = new SPQuery();
                             query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy><Where><Eq><FieldRef Name='Title'/><Value Type='Text'>" + System.Security.SecurityElement.Escape(doclib.Title) + "</Value></Eq></Where>";
                             SPListItemCollection queryReults = downloadList.GetItems(query);
@@ -116,14 +116,14 @@ namespace DownloadContentKit.Admin_Download_Library
                 if (myWeb.CurrentUser.IsSiteAdmin)
                 {
                     myWeb.AllowUnsafeUpdates = true;
-                    SPList downloadList = myWeb.Lists[objList.ListName.ToString()];
+                    SPList downloadList = myWeb.Lists[objList.ListName];
                     SPQuery query = new SPQuery();
-                    query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy><Where><Eq><FieldRef Name='ID'/><Value Type='Number'>" + downLoadId.ToString() + "</Value></Eq></Where>";
+                    query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy><Where><Eq><FieldRef Name='ID'/><Value Type='Number'>" + downLoadId + "</Value></Eq></Where>";
                     SPListItemCollection queryReults = downloadList.GetItems(query);
                     SPListItem values = queryReults[0];
 
                     // Set the new value to the libray record
-                    values["Status"] = ddlStatusValue.SelectedItem.Value.ToString();
+                    values["Status"] = ddlStatusValue.SelectedItem.Value;
 
                     //Library record update
                     values.Update();

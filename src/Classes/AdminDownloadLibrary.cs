@@ -33,7 +33,7 @@ namespace DownloadContentKit.Classes
                using( SPWeb myWeb = site.OpenWeb())
                {
                    myWeb.AllowUnsafeUpdates = true;
-                   SPList downloadList = myWeb.Lists[ListName.ToString()];
+                   SPList downloadList = myWeb.Lists[ListName];
                    SPQuery query = new SPQuery();
                    query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy>";
                    SPListItemCollection queryReults = downloadList.GetItems(query);
@@ -66,14 +66,13 @@ namespace DownloadContentKit.Classes
         try
         {
             bool exist;
-            AdminDownloadLibrary obj = new AdminDownloadLibrary();
-            exist = SharepointManager.ListExists(SPContext.Current.Web, obj.ListName.ToString());
+            exist = SharepointManager.ListExists(SPContext.Current.Web, ListName);
 
             //If the list is does not exist crate a custom list with name "Download Library"
             if (exist == false)
             {
                  
-                 SharepointManager.CreateNewList(obj.ListName.ToString(), obj.ListName.ToString(), SPListTemplateType.GenericList);
+                 SharepointManager.CreateNewList(ListName, ListName, SPListTemplateType.GenericList);
                 
 
             }
@@ -82,7 +81,7 @@ namespace DownloadContentKit.Classes
                 using (SPWeb myWeb = site.OpenWeb())
                 {
                     myWeb.AllowUnsafeUpdates = true;
-                    SPList downloadList = myWeb.Lists[obj.ListName.ToString()];
+                    SPList downloadList = myWeb.Lists[ListName];
                     downloadList.OnQuickLaunch = false;
                     bool fieldExist = downloadList.Fields.ContainsField("Status");
                     if (downloadList != null && !fieldExist)

@@ -34,7 +34,7 @@ namespace DownloadContentKit.Layouts.ArchiveDownload
                             {
                                 myWeb.AllowUnsafeUpdates = true;
                                 // Login name of current login user.
-                                string currLogin = myWeb.CurrentUser.LoginName.ToString();
+                                string currLogin = myWeb.CurrentUser.LoginName;
 
                                 //Loop to retrieve all the document libraries available in current site.
                                 for (int i = 0; i < SPContext.Current.Web.Lists.Count; i++)
@@ -56,11 +56,11 @@ namespace DownloadContentKit.Layouts.ArchiveDownload
                                                 {
                                                     if (file.IsFolder())
                                                     {
-                                                        AddFolder(builder, file.Folder, library.Title.ToString());
+                                                        AddFolder(builder, file.Folder, library.Title);
                                                     }
                                                     else
                                                     {
-                                                        AddFile(builder, file.File, library.Title.ToString());
+                                                        AddFile(builder, file.File, library.Title);
                                                     }
                                                 }
 
@@ -105,7 +105,7 @@ namespace DownloadContentKit.Layouts.ArchiveDownload
                 errmsg = errmsg.Replace("'", "");
                 System.Text.StringBuilder s = new System.Text.StringBuilder();
                 s.Append("<script language='javascript'>");
-                s.Append("alert('" + errmsg.ToString() + "');");
+                s.Append("alert('" + errmsg + "');");
                 s.Append("window.close();");
                 s.Append("</script>");
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "MyScript", s.ToString());

@@ -28,7 +28,6 @@ public class DownloadZip : LayoutsPageBase
             urlReferrer = Request.UrlReferrer.ToString();
             if (string.IsNullOrEmpty(strSourceURL)) return;
 
-            string strSite = strSourceURL.Replace(SPContext.Current.Site.Url, "");
              
             SPWeb ownerWeb = SPControl.GetContextWeb(Context);                 
             ownerWeb.Site.CatchAccessDeniedException = false;
@@ -127,7 +126,7 @@ public class DownloadZip : LayoutsPageBase
                         s.Append("alert('You do not have sufficient priviledges to download the documents.');");
                     }
                 }
-                s.Append("window.location.replace('" + HttpUtility.JavaScriptStringEncode(urlReferrer.ToString()) + "');");
+                s.Append("window.location.replace('" + HttpUtility.JavaScriptStringEncode(urlReferrer) + "');");
                 s.Append("</script>");
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "MyScript", s.ToString());
             }
@@ -138,8 +137,8 @@ public class DownloadZip : LayoutsPageBase
             errmsg = errmsg.Replace("'", "");
             System.Text.StringBuilder s = new System.Text.StringBuilder();
             s.Append("<script language='javascript'>");
-            s.Append("alert('" + errmsg.ToString() + "');");
-            s.Append("window.location.replace('" + HttpUtility.JavaScriptStringEncode(urlReferrer.ToString()) + "');");
+            s.Append("alert('" + errmsg + "');");
+            s.Append("window.location.replace('" + HttpUtility.JavaScriptStringEncode(urlReferrer) + "');");
             s.Append("</script>");
             Page.ClientScript.RegisterClientScriptBlock(GetType(), "MyScript", s.ToString());
         }
