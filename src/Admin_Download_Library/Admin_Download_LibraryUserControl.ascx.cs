@@ -29,8 +29,8 @@ namespace DownloadContentKit.Admin_Download_Library
                 if (!Page.IsPostBack)
                 {
 
-                    bool list = objList.AddDownloadLibraryList();
-                    if (!list)
+                    bool listAdded = objList.AddDownloadLibraryList();
+                    if (!listAdded)
                     {
                         lblMessage.Text = "You don't have sufficient priviledges to manage list";
                     }
@@ -48,10 +48,10 @@ namespace DownloadContentKit.Admin_Download_Library
                             SPList downloadList = myWeb.Lists[objList.ListName];
                             SPQuery query = new SPQuery();
                             query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy><Where><Eq><FieldRef Name='Title'/><Value Type='Text'>" + System.Security.SecurityElement.Escape(doclib.Title) + "</Value></Eq></Where>";
-                            SPListItemCollection queryReults = downloadList.GetItems(query);
+                            SPListItemCollection queryResults = downloadList.GetItems(query);
 
                             //If there is no record add it in Download Library.
-                            if (queryReults.Count == 0)
+                            if (queryResults.Count == 0)
                             {
                                 SPListItem newItem = downloadList.Items.Add();
                                 newItem["Title"] = doclib.Title;
@@ -119,14 +119,14 @@ namespace DownloadContentKit.Admin_Download_Library
                     SPList downloadList = myWeb.Lists[objList.ListName];
                     SPQuery query = new SPQuery();
                     query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy><Where><Eq><FieldRef Name='ID'/><Value Type='Number'>" + downLoadId + "</Value></Eq></Where>";
-                    SPListItemCollection queryReults = downloadList.GetItems(query);
-                    SPListItem values = queryReults[0];
+                    SPListItemCollection queryResults = downloadList.GetItems(query);
+                    SPListItem item = queryResults[0];
 
                     // Set the new value to the libray record
-                    values["Status"] = ddlStatusValue.SelectedItem.Value;
+                    item["Status"] = ddlStatusValue.SelectedItem.Value;
 
                     //Library record update
-                    values.Update();
+                    item.Update();
                     downloadList.Update();
                     lblMessage.Text = "Record has been changed successfully.";
                 }

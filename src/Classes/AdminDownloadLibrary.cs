@@ -36,8 +36,8 @@ namespace DownloadContentKit.Classes
                    SPList downloadList = myWeb.Lists[ListName];
                    SPQuery query = new SPQuery();
                    query.Query = "<OrderBy><FieldRef Name='ID' Ascending='True'/></OrderBy>";
-                   SPListItemCollection queryReults = downloadList.GetItems(query);
-                   foreach (SPListItem item in queryReults)
+                   SPListItemCollection queryResults = downloadList.GetItems(query);
+                   foreach (SPListItem item in queryResults)
                    {
                        DataRow row = myDataTable.NewRow();
                        row["ID"] = item["ID"].ToString();

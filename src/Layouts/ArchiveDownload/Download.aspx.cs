@@ -47,10 +47,10 @@ namespace DownloadContentKit.Layouts.ArchiveDownload
                                         {
                                             SPFile spFile = file.File;
                                             //Login name of document author.
-                                            string strAuthorLognName = spFile.Author.LoginName;
+                                            string strAuthorLoginName = spFile.Author.LoginName;
 
                                             //Check with the user who created the file.
-                                            if (currLogin == strAuthorLognName)
+                                            if (currLogin == strAuthorLoginName)
                                             {
                                                 if (checkoutStatus == 0)
                                                 {
