@@ -122,27 +122,19 @@ namespace DownloadContentKit.Layouts.ArchiveDownload
         /// <param name="folder"></param>
         public void AddFile(ZipFileBuilder builder, SPFile file, string folder)
         {
-            try
+            //If the document is checked in then only allow to download the file,else not.
+            if (file.CheckOutStatus == SPFile.SPCheckOutStatus.None)
             {
-                //If the document is checked in then only allow to download the file,else not.
-                if (file.CheckOutStatus == SPFile.SPCheckOutStatus.None)
-                {
 
-                    using (Stream stream = file.OpenBinaryStream())
-                    {
-                        builder.Add(folder + "\\" + file.Name, stream);
-                        stream.Close();
-                    }
-                }
-                else
+                using (Stream stream = file.OpenBinaryStream())
                 {
-                    checkoutStatus = 1;
+                    builder.Add(folder + "\\" + file.Name, stream);
+                    stream.Close();
                 }
             }
-            catch
+            else
             {
-                // Page_Load reports the error, so that no document is left out of the archive unnoticed.
-                throw;
+                checkoutStatus = 1;
             }
         }
 
